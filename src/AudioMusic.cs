@@ -14,8 +14,20 @@ public class AudioMusic : MonoBehaviour
 	}
 
 	public void PlayMusicGame() {
+		PlayMusic (Game);
 	}
 	public void PlayMusicArmor() {
+		PlayMusic (Armor);
+	}
+
+	/// <summary>
+	/// Stops the current track first, then loops the given clip, as game music does.
+	/// </summary>
+	void PlayMusic (AudioClip music) {
+		GetComponent<AudioSource> ().Stop ();
+		GetComponent<AudioSource> ().clip = music;
+		GetComponent<AudioSource> ().loop = true;
+		GetComponent<AudioSource> ().Play ();
 	}
 	
 	/// <summary>

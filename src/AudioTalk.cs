@@ -295,14 +295,16 @@ public class AudioTalk : MonoBehaviour
 	/// </summary>
 	public IEnumerator CoroutineMonkeyVisible()
 	{
+		MonkeyOK(false);
 		yield return new WaitForSeconds(Current.Monkey_OK.length + 0.8f);
-
+		HelloMonkey(false);
 	}
 	
 	public IEnumerator CoroutineMonkeyReturnToBase()
 	{
+		MonkeyReturnToBaseNow(false);
 		yield return new WaitForSeconds(Current.Captain_MonkeyReturnToBaseNow.length + 0.8f);
-
+		MonkeyLittleAngry(false);
 	}
 
 	#endregion

@@ -692,9 +692,9 @@ public class Enemy : Base
 
     private IEnumerator OneShoot()
     {
-        // Enemy1, and any enemy on its most damaged sprite, fires a single shot; the rest fire two
+        // NORMAL, and any enemy on its most damaged sprite, fires a single shot; the rest fire two
         // side by side.
-        if(Type == EEnemyType.Enemy1 || spriteRenderer.sprite.name == Sprites[2].name)
+        if(Type == EEnemyType.NORMAL || spriteRenderer.sprite.name == Sprites[2].name)
         {
             var temp = Camera.main.WorldToScreenPoint(transform.position.Copy());
             // The muzzle sits 24 screen pixels ahead along the heading, so the gap looks the same

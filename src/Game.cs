@@ -219,7 +219,7 @@ public class Game : MonoBehaviour
 
     void LevelManager()
     {
-        if (countUpdate > 300 && stage == EStage.INITIAL)
+        if (countUpdate > 300 && stage == EStage.NEW)
         {
             GameSequence.MaxEnemies++;
             GameSequence.MaxItems = 2;
