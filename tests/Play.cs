@@ -92,6 +92,30 @@ public abstract class Play : IDisposable
 	}
 
 	/// <summary>
+	/// Something of the given type touching the point for a moment, as a shot or a ship would.
+	/// </summary>
+	protected static void Hit (Vector3 at, EObjType type)
+	{
+		var probe = new GameObject ("Probe" + type);
+		probe.transform.position = at;
+		probe.AddComponent<CircleCollider2D> ().radius = 0.2f;
+		probe.AddComponent<Base> ().BaseObjType = type;
+		Frames (2);
+		probe.SetActive (false);
+	}
+
+	/// <summary>
+	/// An enemy from the pool, brought in at a point.
+	/// </summary>
+	protected static Enemy SpawnEnemy (Vector3 at)
+	{
+		var enemy = Enemy.EnimiesInative.First ();
+		Enemy.ReUse (at);
+		Frames (2);
+		return enemy;
+	}
+
+	/// <summary>
 	/// Drops a capsule of the given kind on the ship, which flies into it.
 	/// </summary>
 	protected static void Pickup (EItemType type, int count)
