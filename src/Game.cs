@@ -89,6 +89,7 @@ public class Game : MonoBehaviour
 		Enemy.EnimiesInative = new List <Enemy> ();
 		Explosion.ExplosionInative = new List <Explosion> ();
 		Item.ItemsInative = new List <Item> ();
+		Item.All = new List <Item> ();
 		Meteor.Meteors = new List <Meteor> ();
 		Meteor.MeteorsInative = new List <Meteor> ();
 		Mine.MinesInative = new List <Mine> ();
