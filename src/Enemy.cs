@@ -492,7 +492,7 @@ public class Enemy : Base
 
                     var dirAux = GamePhysics.NewVectorBySizeAngle2(1, transform.rotation.eulerAngles.z);
 
-                    MissileEnemy.ReUse(moveObj, transform.position, (dirAux).RotateTo(transform.rotation.eulerAngles.z), transform.rotation);
+                    MissileEnemy.ReUse(moveObj, transform.position, (dirAux).RotateTo(transform.rotation.eulerAngles.z), transform.rotation, gameObject);
                     misselTime = DateTime.Now;
                 }
 
@@ -565,7 +565,7 @@ public class Enemy : Base
 
                 case EObjType.MISSILE_ENEMY:
                     // Enemy missiles only hurt enemies once they are flagged as away from the
-                    // player's ship.
+                    // enemy that launched them.
                     if (collider.gameObject.GetComponent<Base>().AwayFromSpaceShip)
                     {
                         Dane(-100);

@@ -610,7 +610,7 @@ public class Fighter : Base
 
             case EObjType.MISSILE_FIGHTER:
                 // A fighter missile hurts it only once the missile is flagged as away from the
-                // ship.
+                // fighter that launched it.
                 if (collider.gameObject.GetComponent<Base>().AwayFromSpaceShip)
                 {
                     Dane(-8);
@@ -744,7 +744,7 @@ public class Fighter : Base
         MissileFighter.ReUse(Target, transform.position,
             direction.RotateTo(transform.rotation.eulerAngles.z),
             transform.rotation,
-            EObjType.MISSILE_FIGHTER);
+            EObjType.MISSILE_FIGHTER, gameObject);
 
         missilLastLanched = DateTime.Now;
         canLaucheMissil = false;
@@ -817,10 +817,10 @@ public class Fighter : Base
     /// </summary>
     private IEnumerator ResetTargetCoroutine()
     {
-        // The loop runs while the component is enabled and checks every 2 seconds. With this
-        // if/else the target is always rebuilt as the ship in each pass, and then swapped for the
-        // nearest enemy when on screen.
-        while (enabled)
+        // The loop runs until WaitAction stops the fighter's coroutines and checks every 2
+        // seconds. With this if/else the target is always rebuilt as the ship in each pass, and
+        // then swapped for the nearest enemy when on screen.
+        while (true)
         {
             if (Target == null && inScreen)
             {

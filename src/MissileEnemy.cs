@@ -47,24 +47,24 @@ public class MissileEnemy : Base
 		MissilesInative.Add (this);
 	}
 
-	public static void ReUse (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation)
+	public static void ReUse (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation, GameObject owner)
 	{
 		// Takes the first idle missile of any kind; when the pool is empty nothing is fired and no
 		// error is raised.
 		var item = MissilesInative.FirstOrDefault ();
 		if (item != null) {
-			item.StartCoroutine (item.ReUseCoroutine (target, pos, dir, rotation));
+			item.StartCoroutine (item.ReUseCoroutine (target, pos, dir, rotation, owner));
 		}
 	}
 
-	private IEnumerator ReUseCoroutine (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation)
+	private IEnumerator ReUseCoroutine (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation, GameObject owner)
 	{
 		ResetAttributes ();
 		posBack = pos.Copy ();
 		this.target = target;
-		// The owner is taken from the target, so the near-owner checks in FixedUpdate measure
-		// distance from the missile's target.
-		owner = target.GameObject;
+		// The owner is the launcher, so the near-owner checks in FixedUpdate measure distance from
+		// it and the missile leaves it before it can hurt it.
+		this.owner = owner;
 		transform.position = pos;
 		
 		transform.rotation = Quaternion.LookRotation (Vector3.forward, dir);

@@ -41,7 +41,7 @@ public class MissileFighter : Base
 		MissilesInative.Add (this);
 	}
 
-	public static void ReUse (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation, EObjType type)
+	public static void ReUse (MoveObj target, Vector3 pos, Vector3 dir, Quaternion rotation, EObjType type, GameObject owner)
 	{
 		// Only an idle missile whose BaseObjType matches type is reused; the launch sound plays
 		// only when one is found.
@@ -50,9 +50,8 @@ public class MissileFighter : Base
 			item.ResetAttributes ();
 			item.posBack = pos.Copy ();
 			item.target = target;
-			// The owner comes from the target's GameObject; the distance checks below depend on it
-			// being set.
-			item.owner = target.GameObject;
+			// The owner is the launcher; the distance checks below depend on it being set.
+			item.owner = owner;
 			item.transform.position = pos;
 			item.transform.rotation = Quaternion.LookRotation (Vector3.forward, dir);
 			item.Dir = dir;

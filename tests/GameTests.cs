@@ -116,10 +116,13 @@ public class GameTests : Play
 		var shotSound = AudioEffect.Current.EnemyShoot;
 		foreach (var type in new[] { EEnemyType.NORMAL, EEnemyType.TWOSHOOTS }) {
 			enemy.Type = type;
-			int before = shotSound.playCount, shots = Shoot.ShootsInative.Count (s => s.BaseObjType == EObjType.ENEMY_SHOOT);
+			int before = shotSound.playCount;
+			var flying = All<Shoot> ().Where (s => s.Owner == enemy.gameObject && !Shoot.ShootsInative.Contains (s)).ToList ();
 			for (int i = 0; i < 300 && shotSound.playCount == before; i++)
 				Frames (1);
-			Assert.Equal (type == EEnemyType.NORMAL ? 1 : 2, shots - Shoot.ShootsInative.Count (s => s.BaseObjType == EObjType.ENEMY_SHOOT));
+			// A worn-out enemy fires one shot whatever its type.
+			bool single = type == EEnemyType.NORMAL || enemy.GetComponent<SpriteRenderer> ().sprite.name == "enemy40";
+			Assert.Equal (single ? 1 : 2, All<Shoot> ().Count (s => s.Owner == enemy.gameObject && !Shoot.ShootsInative.Contains (s) && !flying.Contains (s)));
 		}
 
 		int score = Game.Score, explosions = AudioEffect.Current.MissileExplosion.playCount;
@@ -140,6 +143,9 @@ public class GameTests : Play
 		for (int i = 0; i < 30 && MissileEnemy.MissilesInative.Count == 10; i++)
 			Frames (1);
 		var missile = All<MissileEnemy> ().Single (m => m.BaseIsEnabled);
+		// The missile leaves its launcher unharmed.
+		Frames (3);
+		Assert.True (enemy.BaseIsEnabled);
 		float closest = missile.transform.position.magnitude;
 		for (int i = 0; i < 100 && missile.BaseIsEnabled; i++) {
 			Frames (1);

@@ -58,8 +58,8 @@ public class ItemTests : Play
 	{
 		NewGame ();
 		Pickup (EItemType.MISSILE, 3);
-		var far = SpawnEnemy (new Vector3 (-9, 5, 0));
-		var near = SpawnEnemy (new Vector3 (6, 4, 0));
+		var far = SpawnEnemy (new Vector3 (-11, 5, 0));
+		var near = SpawnEnemy (new Vector3 (3, 3, 0));
 		int launches = AudioEffect.Current.MissileLauncher.playCount, score = Game.Score;
 		Press (KeyCode.RightControl);
 		Assert.Equal ("MisselDesk2", Desk);
@@ -67,8 +67,9 @@ public class ItemTests : Play
 		var missile = All<Missile> ().Single (m => m.BaseIsEnabled);
 		for (int i = 0; i < 30 && missile.Target == null; i++)
 			Frames (1);
-		Assert.Equal (Util.FindNearlyEnime (missile.gameObject), missile.Target);
-		var target = (Enemy)missile.Target;
+		Assert.Equal (near, missile.Target);
+		Assert.True (far.BaseIsEnabled);
+		var target = near;
 		int explosions = AudioEffect.Current.MissileExplosion.playCount;
 		for (int i = 0; i < 150 && missile.BaseIsEnabled; i++)
 			Frames (1);
@@ -204,15 +205,21 @@ public class ItemTests : Play
 		Assert.True (targeted);
 		Assert.True (shot);
 
-		// Seven seconds after it came, a fighter missile at the enemy it follows.
-		for (int i = 0; i < 400 && MissileFighter.MissilesInative.Count == 6; i++) {
+		// Seven seconds after it came, a fighter missile at the enemy it follows, with an enemy
+		// kept in sight.
+		var launcher = AudioEffect.Current.MissileLauncher;
+		int launches = launcher.playCount;
+		for (int i = 0; i < 400 && launcher.playCount == launches; i++) {
 			if (!Enemy.Enemies.Any ())
 				SpawnEnemy (new Vector3 (8, 4, 0));
 			if (!Enemy.Enemies [0].GetComponent<Renderer> ().isVisible)
 				Enemy.Enemies [0].transform.position = fighter.transform.position + new Vector3 (3, 3, 0);
 			Frames (1);
 		}
-		Assert.Equal (5, MissileFighter.MissilesInative.Count);
+		var missile = All<MissileFighter> ().Single (m => m.BaseIsEnabled);
+		Assert.False (fighter.Target.IsSpaceShip);
+		Frames (3);
+		Assert.True (missile.BaseIsEnabled);
 
 		Frames (60);
 		fighter.Dane (-fighter.life + 1);
