@@ -42,6 +42,9 @@ public static class Status
 			Add (line, "fighter", Visible<Fighter> ());
 			Add (line, "shield", ship.Shield.activeSelf ? ship.Shield.transform.localScale.x.ToString ("0.00") : "off");
 			Add (line, "armor", ship.Armor.activeSelf ? "on" : "off");
+			Add (line, "joystick", Shown (ship.BtnCircle));
+			Add (line, "fireButton", Shown (ship.BtnShoot));
+			Add (line, "itemButton", Shown (ship.BtnUseItem));
 			Add (line, "paused", Game.Paused ? "yes" : "no");
 			Add (line, "restart", Shown (game.btnRestartPause));
 			Add (line, "over", Game.GameOver ? "yes" : "no");
