@@ -17,8 +17,7 @@ namespace UnityEngine
 
 	public enum TextureWrapMode
 	{
-		Repeat,
-		Clamp
+		Repeat
 	}
 
 	public class Texture2D : Texture

@@ -103,7 +103,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		A,
 		Backspace,
 		Escape,
