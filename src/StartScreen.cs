@@ -30,6 +30,7 @@ public class StartScreen : MonoBehaviour
 						Game.AudioEnabled = true;
 						AudioListener.volume = 1;
 				}
+		Game.GameOver = false;
 
 		// Frame rate is capped; the camera slides in the coroutines below step one unit per frame,
 		// so their speed depends on it.

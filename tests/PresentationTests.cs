@@ -39,7 +39,9 @@ public class PresentationTests : Play
 	{
 		NewGame (paced: false);
 		var music = AudioMusic.Current.GetComponent<AudioSource> ();
-		Assert.False (music.isPlaying);
+		Seconds (1);
+		Assert.Equal ("MusicGame", music.clip.name);
+		Assert.True (music.isPlaying && music.loop);
 		Pickup (EItemType.ARMOR, 1);
 		Press (KeyCode.RightControl);
 		Assert.Equal ("MusicArmor", music.clip.name);

@@ -23,6 +23,16 @@ public class TitleTests : Play
 			Assert.True (moved.x > 0 && moved.y < 0, moved.ToString ());
 			Assert.InRange (moved.x / moved.y, -1.01f, -0.99f);
 		}
+
+		// They come again when the title is back after a game over.
+		Press (KeyCode.Return);
+		Frames (3);
+		SpaceShip.Current.Dane (-SpaceShip.Current.Life, EObjType.ENEMY_SHOOT);
+		Press (KeyCode.Escape);
+		Assert.Equal ("StartScreen", Application.loadedLevelName);
+		Seconds (4);
+		Assert.True (Visible<Star> () > 10);
+		Assert.Contains (All<Meteor> (), m => m.BaseIsEnabled);
 	}
 
 	[Fact]
