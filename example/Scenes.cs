@@ -121,15 +121,13 @@ public static class Scenes
 		ship.Armor = Inactive (armor);
 
 		var music = Make ("AudioMusic", Vector3.zero);
-		var musicSource = music.AddComponent<AudioSource> ();
+		music.AddComponent<AudioSource> ();
 		var audioMusic = music.AddComponent<AudioMusic> ();
 		audioMusic.Armor = Sound ("MusicArmor", 60);
 		audioMusic.Game = Sound ("MusicGame", 60);
 		audioMusic.GameOver = Sound ("MusicGameOver", 20);
 		// The game track loops from the scene's load, as Unity's play-on-awake does off the iPhone.
-		musicSource.clip = audioMusic.Game;
-		musicSource.loop = true;
-		musicSource.Play ();
+		audioMusic.PlayMusicGame ();
 
 		var voice = Make ("AudioTalk", Vector3.zero);
 		voice.AddComponent<AudioSource> ();

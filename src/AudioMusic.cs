@@ -14,29 +14,23 @@ public class AudioMusic : MonoBehaviour
 	}
 
 	public void PlayMusicGame() {
-		PlayMusic (Game);
+		PlayMusic (Game, true);
 	}
 	public void PlayMusicArmor() {
-		PlayMusic (Armor);
-	}
-
-	/// <summary>
-	/// Stops the current track first, then loops the given clip, as game music does.
-	/// </summary>
-	void PlayMusic (AudioClip music) {
-		GetComponent<AudioSource> ().Stop ();
-		GetComponent<AudioSource> ().clip = music;
-		GetComponent<AudioSource> ().loop = true;
-		GetComponent<AudioSource> ().Play ();
+		PlayMusic (Armor, true);
 	}
 	
 	/// <summary>
 	/// Stops the current track first, then plays the game-over clip once with looping turned off.
 	/// </summary>
 	public void PlayMusicGameOver () {
+		PlayMusic (GameOver, false);
+	}
+
+	void PlayMusic (AudioClip music, bool loop) {
 		GetComponent<AudioSource> ().Stop ();
-		GetComponent<AudioSource> ().clip = GameOver;
-		GetComponent<AudioSource> ().loop = false;
+		GetComponent<AudioSource> ().clip = music;
+		GetComponent<AudioSource> ().loop = loop;
 		GetComponent<AudioSource> ().Play ();
 	}
 }
