@@ -10,7 +10,7 @@ public class CameraEffects : MonoBehaviour
 	private  float intensity;
 	private  Vector3 originPosition;
 	private  Quaternion originRotation;
-	private  Quaternion defaultQuaternion = new Quaternion();
+	private  Quaternion defaultQuaternion = Quaternion.identity;
 	private  Vector3 aux = Vector3.zero;
 	#endregion
 	
@@ -21,6 +21,12 @@ public class CameraEffects : MonoBehaviour
 
 	public void Shake(float intensity)
 	{
+		// A shake already running takes the new intensity and keeps its origin and coroutine.
+		if (this.intensity > 0)
+		{
+			this.intensity = intensity;
+			return;
+		}
 		originPosition = transform.position;
 		originRotation = transform.rotation;
 		this.intensity = intensity;

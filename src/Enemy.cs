@@ -117,8 +117,8 @@ public class Enemy : Base
         BaseFollowing = null;
         FollowingFighter = null;
         followerMissil = null;
-        // Reset to 200 on every reuse; the 90 to 150 range is drawn only once, at creation.
-        randomShipMinDistance = 200;
+        // Drawn again from 90 to 149 on every reuse.
+        randomShipMinDistance = UnityEngine.Random.Range(90, 150);
         life = lifeBKP;
         rescueSecureZone = false;
         constVelocity = 2;
@@ -377,9 +377,9 @@ public class Enemy : Base
         }
 
 
-        // Sum of the two z angles folded into 0 to 360; near 0 or 360 counts as aligned, and 105
-        // to 245 as facing the target.
-        var dif = Math.Abs(transform.rotation.eulerAngles.z + Target.Transform.rotation.eulerAngles.z);
+        // Difference of the two z angles, 0 to 360; near 0 or 360 counts as aligned, and 105 to 245
+        // as facing the target.
+        var dif = Math.Abs(transform.rotation.eulerAngles.z - Target.Transform.rotation.eulerAngles.z);
         dif = dif > 360 ? dif - 360 : dif;
         canShoot = true;
         bool perto = false;
@@ -436,7 +436,7 @@ public class Enemy : Base
             BaseDir = GamePhysics.Evader(shipPos, SpaceShip.Dir, pos, BaseDir, constVelocity, 0.3f);
             constVelocity = 13.8f;
 
-            if ((rescueSecureZone && distanceTarget < 5.8f) || (distanceTarget < 3 || rescueSecureZone))
+            if ((rescueSecureZone && distanceTarget < 5.8f) || (distanceTarget < 3 && rescueSecureZone))
             {
                 constVelocity = 16f;
             }

@@ -37,7 +37,7 @@ public class Explosion : Base
     }
 
     /// <summary>
-    /// Doubles the current scale, so the size keeps growing on each reuse through this overload.
+    /// Shows the explosion at twice the normal size, whatever size its last use left.
     /// </summary>
     private IEnumerator ReUseCoroutine(Vector3 pos)
     {
@@ -46,7 +46,7 @@ public class Explosion : Base
 
         transform.position = pos;
 
-        transform.localScale *= 2;
+        transform.localScale = new Vector3(2, 2, 2);
 
         // Removes index 0 and relies on this instance still being first; another ReUse in the same
         // frame would remove a different entry.
@@ -57,7 +57,7 @@ public class Explosion : Base
     }
 
     /// <summary>
-    /// comSom is not read, and the sound plays in every case.
+    /// The sound plays only when comSom is true.
     /// </summary>
     public static void ReUse(Vector3 pos, Vector3 localScale, bool comSom)
     {
@@ -77,7 +77,10 @@ public class Explosion : Base
         transform.localScale = localScale;
 
         ExplosionInative.RemoveAt(0);
-        AudioEffect.Current.PlayExplosion();
+        if (comSom)
+        {
+            AudioEffect.Current.PlayExplosion();
+        }
 
         yield return null;
     }

@@ -190,9 +190,10 @@ public class Fighter : Base
         inScreen = false;
         BaseIsTarget = false;
         Following = null;
-        randomShipMinDistance = 200;
+        randomShipMinDistance = Random.Range(90, 150);
         life = lifeBKP;
         rescueSecureZone = false;
+        returnToBase = false;
         constVelocity = 2.0f;
         count = 0;
 
@@ -313,7 +314,8 @@ public class Fighter : Base
 
     private void FixedUpdate()
     {
-        // During game over the fighter is parked again on every physics step.
+        // On game over the fighter is parked; parking switches this component off at the end of
+        // the physics step, so it is parked once.
         if (Game.GameOver)
         {
             //Manejador de Inactividad
@@ -393,16 +395,17 @@ public class Fighter : Base
         #region Comportamiento
 
         //Evita le bicho dorado
-        for (var fIndex = 0; fIndex < FigthersInative.Count; fIndex++)
+        var fighters = FindObjectsOfType<Fighter>();
+        for (var fIndex = 0; fIndex < fighters.Length; fIndex++)
         {
-            // Evasion uses the first neighbour found in range, then stops checking. Pooled
-            // fighters are only 2 units apart at most, and enemies 3 units.
-            if (FigthersInative[fIndex] != null && FigthersInative[fIndex].gameObject != gameObject)
+            // Evasion uses the first neighbour found in range, then stops checking. Other fighters
+            // in play are avoided within 2 units, and enemies within 3 units.
+            if (fighters[fIndex].BaseIsEnabled && fighters[fIndex].gameObject != gameObject)
             {
-                if (Math.Abs((pos - FigthersInative[fIndex].transform.position).magnitude) < 2.0f)
+                if (Math.Abs((pos - fighters[fIndex].transform.position).magnitude) < 2.0f)
                 {
-                    BaseDir = GamePhysics.Evader(FigthersInative[fIndex].transform.position,
-                        FigthersInative[fIndex].BaseDir, pos, BaseDir, constVelocity, 0.3f);
+                    BaseDir = GamePhysics.Evader(fighters[fIndex].transform.position,
+                        fighters[fIndex].BaseDir, pos, BaseDir, constVelocity, 0.3f);
                     break;
                 }
             }
@@ -442,17 +445,16 @@ public class Fighter : Base
         }
 
         // The protection flag is cleared once the ship is at least the random minimum distance
-        // plus 50 away. randomShipMinDistance is 200 after ResetAttributes, or 90 to 149 from
-        // SetCreateAttributes.
+        // plus 50 away. randomShipMinDistance is drawn from 90 to 149 on each reuse.
         if (distShip >= randomShipMinDistance + 50)
         {
             rescueSecureZone = false;
         }
 
-        // The two rotations are added, not subtracted, and wrapped once into 0 to 360. For
-        // example, 170 + 10 = 180 falls in the 135 to 215 band, which together with distTarget < 2
-        // triggers the evade branch below.
-        var angleTarget = Math.Abs(transform.rotation.eulerAngles.z + Target.Transform.rotation.eulerAngles.z);
+        // The difference of the two headings, 0 to 360. For example, 190 - 10 = 180 (head-on) falls
+        // in the 135 to 215 band, which together with distTarget < 2 triggers the evade branch
+        // below.
+        var angleTarget = Math.Abs(transform.rotation.eulerAngles.z - Target.Transform.rotation.eulerAngles.z);
         angleTarget = angleTarget > 360 ? angleTarget - 360 : angleTarget;
 
         canShoot = false;

@@ -80,8 +80,8 @@ public class GamePhysics
 
         desireDir.Normalize();
 
-        // The reverse of Seek's steer turns the heading away from the target.
-        Vector3 steer = dir.normalized - desireDir;
+        // Seek's steer toward the opposite of the target's direction turns the heading away from it.
+        Vector3 steer = desireDir * -1f - dir.normalized;
 		steer = steer.Limit(maxForce);
 
         dir = dir.normalized + steer;

@@ -147,8 +147,8 @@ public class Mine : Base
 	/// <param name="collider">Collider.</param>
 	void OnTriggerEnter2D (Collider2D collider)
 	{
-		// colisão não nula?
-		if (!Util.ColliderHasBaseClass (collider)) {
+		// mina habilitada e colisão não nula?
+		if (!BaseIsEnabled || !Util.ColliderHasBaseClass (collider)) {
 			return;
 		}
 		// base class from collider

@@ -130,9 +130,9 @@ public class Missile : Base
 		}
 		// em seguida ele mira no alvo mais proximo só depois que ele se afasta da nave
 		else {
-			if (Target == null) {
-				// Target search runs at most every 500 ms of wall-clock time, not game time, so
-				// pause does not delay it.
+			if (Target == null || !Target.BaseIsEnabled) {
+				// Target search, also for a target that has left play, runs at most every 500 ms
+				// of wall-clock time, not game time, so pause does not delay it.
 				if ((DateTime.Now - dtInterval).TotalMilliseconds > 500) {
 					Target = Util.FindNearlyEnime (gameObject);
 					if (Target != null) {

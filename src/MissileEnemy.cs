@@ -193,7 +193,7 @@ public class MissileEnemy : Base
 		default:
 			// Unlisted types damage the missile only if the collider is not the owner and the
 			// missile has already moved away from it.
-			if (owner.GetInstanceID () != collider.GetInstanceID ()) {
+			if (owner.GetInstanceID () != collider.gameObject.GetInstanceID ()) {
 				if (AwayFromSpaceShip) {
 					Dane (-100);
 				}

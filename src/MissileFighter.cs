@@ -169,7 +169,7 @@ public class MissileFighter : Base
 		case EObjType.ITEM:
 			break;
 		default:
-			if (owner.GetInstanceID () != collider.GetInstanceID ()) {
+			if (owner.GetInstanceID () != collider.gameObject.GetInstanceID ()) {
 				if (AwayFromSpaceShip) {
 					Dane (-100);
 				}

@@ -54,9 +54,8 @@ public class OutScreenPointer : Base
 			return;
         if (Enemy != null && SpaceShip.Current != null)
         {
-            // The direction is taken between normalized positions, so it reflects the bearing of
-            // each point from the world origin rather than the true ship-to-enemy vector.
-            transform.rotation = Quaternion.LookRotation(Vector3.forward, Enemy.transform.position.normalized - SpaceShip.Current.transform.position.normalized);
+            // Points along the ship-to-enemy vector.
+            transform.rotation = Quaternion.LookRotation(Vector3.forward, Enemy.transform.position - SpaceShip.Current.transform.position);
         }
 	}
 }

@@ -52,6 +52,7 @@ public class Shoot : Base {
         shoot.transform.rotation = rotation;
         shoot.BaseDir = dir.Copy();
         shoot.Owner = owner;
+        shoot.BaseIsEnabled = true;
         shoot.partEmi.emit = true;
         Util.SetVisible(shoot);
         shoot.Smoke.GetComponent<Renderer>().enabled = true;
@@ -96,8 +97,9 @@ public class Shoot : Base {
             yield break;
         }
 
-        // Only hits while on screen count, and pickups and the shooter itself are ignored.
-        if (inScreen && collider.GetComponent<Item>() == null && Owner != null && collider.gameObject != null && Owner.GetInstanceID() != collider.gameObject.GetInstanceID()) {
+        // Only hits of a shot in flight and on screen count, and pickups and the shooter itself are
+        // ignored.
+        if (BaseIsEnabled && inScreen && collider.GetComponent<Item>() == null && Owner != null && collider.gameObject != null && Owner.GetInstanceID() != collider.gameObject.GetInstanceID()) {
             StartCoroutine(WaitAction());
         }
 
@@ -108,6 +110,7 @@ public class Shoot : Base {
     /// Hides the shot, returns it to the pool and spawns an explosion where it ended.
     /// </summary>
     private IEnumerator WaitAction() {
+        BaseIsEnabled = false;
         partEmi.emit = false;
         Smoke.GetComponent<Renderer>().enabled = false;
         Util.SetInvisible(this);

@@ -56,10 +56,10 @@ public class SpaceShip : Base
     private bool circleMove = false;
     private float imageAngle = 90f;
     /// <summary>
-    /// Read once when the object is created; a later change in screen width does not move the split
-    /// between the joystick half and the fire half.
+    /// Read once in Awake; a later change in screen width does not move the split between the
+    /// joystick half and the fire half.
     /// </summary>
-    private readonly int halfScreen = Screen.width / 2;
+    private int halfScreen;
     private bool moveFinger = false;
     private bool rotateDesk = false;
     private KeyCode rotateKey = KeyCode.A;
@@ -88,20 +88,20 @@ public class SpaceShip : Base
     private void Awake()
 	{
         BaseObjType = EObjType.SPACESHIP;
+        halfScreen = Screen.width / 2;
         var audioSources = GetComponents<AudioSource>();
         if (audioSources.Length > 0)
 	        audioLaser = audioSources[0];
         if (AudioClips.Length > 0)
 	        audioLaser.clip = AudioClips[0];
-        // Assumes a second AudioSource whenever there is a first; with only one, reading index 1
-        // throws.
-        if (audioSources.Length > 0)	        
+        // The shock sound needs a second AudioSource and a second clip.
+        if (audioSources.Length > 1)	        
 	    {
 	    	audioShock = audioSources[1];
 	    	audioShock.loop = true;
 	    }
 	    
-        if (AudioClips.Length > 0)
+        if (AudioClips.Length > 1 && audioShock != null)
             audioShock.clip = AudioClips[1];
 
         // Euler(Vector3.up) is a 1-degree turn about Y, so z is 0 and imageAngle starts at -90.
@@ -169,7 +169,7 @@ public class SpaceShip : Base
                             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position), Vector2.zero);
                             EButton type = EButton.NULL;
                             if (hit.collider != null)
-                                if (hit.collider.GetComponent<Renderer>().enabled)
+                                if (hit.collider.GetComponent<Renderer>().enabled && hit.collider.GetComponent<BaseButton>() != null)
                                     type = hit.collider.GetComponent<BaseButton>().ButtonType;
 
                             // The left half of the screen is the joystick area. A new circle is
@@ -187,7 +187,7 @@ public class SpaceShip : Base
                             else if (touch.position.x >= halfScreen)
                             {
                                 hideShoot = false;
-                                if (hit.collider != null)
+                                if (type != EButton.NULL)
                                 {
                                     switch (type)
                                     {
@@ -253,7 +253,7 @@ public class SpaceShip : Base
                             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position), Vector2.zero);
                             EButton type = EButton.NULL;
                             if (hit.collider != null)
-                                if (hit.collider.GetComponent<Renderer>().enabled)
+                                if (hit.collider.GetComponent<Renderer>().enabled && hit.collider.GetComponent<BaseButton>() != null)
                                     type = hit.collider.GetComponent<BaseButton>().ButtonType;
                             // MOVE releases start the 500 ms circle hide; releasing on the right
                             // half ends firing and starts the 1500 ms fire-button hide checked at
@@ -282,6 +282,12 @@ public class SpaceShip : Base
                                     }
                                     break;
                                 default:
+                                    // A joystick finger lifted off the circle hides it too.
+                                    if (circleMove && touch.position.x < halfScreen)
+                                    {
+                                        dtTimeCircle = DateTime.Now;
+                                        hideCircle = true;
+                                    }
                                     if (shooting > 0)
                                     {
                                         if (touch.position.x > halfScreen)
@@ -1098,9 +1104,9 @@ public class SpaceShip : Base
         yield return new WaitForSeconds(delay);
 
         // Runs after the base delay, so a pickup while the shield is up (shieldDelayPlus = 15)
-        // extends it by 15 seconds. shieldDelayPlus is read only here and never reset, so after
-        // one extension every later shield also lasts 15 + 15 seconds.
+        // extends it by 15 seconds. It is cleared once used, so a later shield lasts 15 seconds.
         yield return new WaitForSeconds(shieldDelayPlus);
+        shieldDelayPlus = 0;
         shieldEnabled = false;
         StartCoroutine(CloseShield());
     }

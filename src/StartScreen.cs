@@ -91,9 +91,8 @@ public class StartScreen : MonoBehaviour
 
 	void Update()
 	{
-		// GetKey fires on every frame the key is held, so a long press can start LoadProgress
-		// several times.
-		if (Input.GetKey (KeyCode.Return)) {									
+		// GetKeyDown fires once per press, so a long press starts LoadProgress once.
+		if (Input.GetKeyDown (KeyCode.Return)) {									
 			StartCoroutine (LoadProgress ());
 		} 
 
@@ -171,6 +170,10 @@ public class StartScreen : MonoBehaviour
 		moving = new Vector3(0, 1, 0);
 		
 		while (UnityEngine.Camera.main.transform.position.y < 0) {
+			// A click on Controls during the slide turns the shared direction down, and that slide
+			// takes over.
+			if (moving.y < 0)
+				yield break;
 			Camera.transform.Translate(moving);
 			yield return new WaitForEndOfFrame();
 		}

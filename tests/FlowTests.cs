@@ -24,8 +24,17 @@ public class FlowTests : Play
 		Touch (TouchPhase.Moved, 150, 250);
 		Frames (10);
 		Assert.NotEqual (0, GamePhysics.Angle (SpaceShip.Dir) % 360, 0);
-		Touch (TouchPhase.Ended, 150, 250);
+		// A finger lifted off the circle hides it half a second later.
+		Touch (TouchPhase.Moved, 20, 250);
+		Touch (TouchPhase.Ended, 20, 250);
+		System.Threading.Thread.Sleep (600);
+		Frames (1);
+		Assert.False (Shown (Ship.BtnCircle));
 
+		// A touch on the fire half fires, also over a meteor.
+		Meteor.ReUse ();
+		Frames (2);
+		Meteor.Meteors [0].transform.position = Camera.main.ScreenToWorldPoint (new Vector3 (1000, 200, 1));
 		int shots = Shoot.ShootsInative.Count (s => s.BaseObjType == EObjType.SHOOT);
 		Touch (TouchPhase.Began, 1000, 200);
 		Frames (1);

@@ -57,6 +57,10 @@ public class GameTests : Play
 		Assert.InRange (laser.playCount, 6, 8);
 		Frames (10);
 		Assert.InRange (laser.playCount, 6, 8);
+		// A shot that meets two things in one step returns to the pool once.
+		var shot = All<Shoot> ().First (s => s.BaseObjType == EObjType.SHOOT && s.GetComponent<Renderer> ().isVisible);
+		Hit (shot.transform.position, EObjType.METEOR, EObjType.ENEMY);
+		Assert.Single (Shoot.ShootsInative, s => s == shot);
 	}
 
 	[Fact]

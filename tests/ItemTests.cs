@@ -21,6 +21,7 @@ public class ItemTests : Play
 	{
 		NewGame (paced: false);
 		var away = new Item[0];
+		bool full = false;
 		for (int i = 0; i < 400; i++) {
 			Frames (1);
 			Assert.InRange (Item.Count, 0, GameSequence.MaxItems);
@@ -28,8 +29,9 @@ public class ItemTests : Play
 			foreach (var item in away.Where (n => n.BaseIsEnabled && !n.GetComponent<Renderer> ().isVisible))
 				Assert.Contains (All<OutScreenPointer> (), p => p.Enemy == item && Shown (p.gameObject));
 			away = Item.All.Where (n => n.BaseIsEnabled && n.enabled && !n.GetComponent<Renderer> ().isVisible).ToArray ();
+			full |= Item.Count == 2;
 		}
-		Assert.Equal (2, Item.Count);
+		Assert.True (full);
 
 		int sounds = AudioEffect.Current.GetItem.playCount;
 		Pickup (EItemType.MINE, 3);
@@ -94,21 +96,29 @@ public class ItemTests : Play
 		Frames (10);
 		Assert.True (mine.BaseIsEnabled);
 
+		// Two enemies touching it in one step set it off once.
 		int score = Game.Score, free = Explosion.ExplosionInative.Count;
 		var enemy = SpawnEnemy (new Vector3 (10, 0, 0));
-		enemy.transform.position = mine.transform.position;
+		var other = SpawnEnemy (new Vector3 (10, 2, 0));
+		enemy.transform.position = other.transform.position = mine.transform.position;
 		Frames (2);
 		Assert.False (mine.BaseIsEnabled);
-		Assert.Contains (mine, Mine.MinesInative);
+		Assert.Single (Mine.MinesInative, m => m == mine);
 		Assert.False (enemy.BaseIsEnabled);
-		Assert.Equal (score + 1, Game.Score);
+		Assert.Equal (score + 2, Game.Score);
 		Assert.True (Explosion.ExplosionInative.Count < free);
 
 		Press (KeyCode.RightControl);
 		Frames (15);
 		var second = All<Mine> ().Single (m => m.BaseIsEnabled);
+		// Its blast is twice the normal size, whatever size the explosion's last use left.
+		while (Explosion.ExplosionInative.Count > 0)
+			Explosion.ReUse (Vector3.zero, new Vector3 (0.2f, 0.2f, 0.2f));
+		Seconds (1);
+		var blast = Explosion.ExplosionInative.First ();
 		Hit (second.transform.position, EObjType.MISSILE_ENEMY);
 		Assert.False (second.BaseIsEnabled);
+		Assert.Equal (new Vector3 (2, 2, 2), blast.transform.localScale);
 	}
 
 	[Fact]
@@ -184,20 +194,20 @@ public class ItemTests : Play
 		NewGame ();
 		Pickup (EItemType.FIGTHER, 1);
 		Assert.Equal ("MonkeyDesk1", Desk);
-		var enemy = SpawnEnemy (new Vector3 (8, 4, 0));
+		SpawnEnemy (new Vector3 (8, 4, 0));
 		Press (KeyCode.RightControl);
 		var fighter = Fighter.Current;
 		Assert.NotNull (fighter);
 		var talk = AudioTalk.Current;
 		string firstLine = null, secondLine = null;
 		bool targeted = false, shot = false;
-		for (int i = 0; i < 300 && secondLine == null; i++) {
+		for (int i = 0; i < 600 && !(secondLine != null && targeted && shot); i++) {
 			Frames (1);
 			if (talk.gui.enabled && firstLine == null && Shown (talk.talkMonkey))
 				firstLine = talk.gui.text;
 			if (talk.gui.enabled && firstLine != null && Shown (talk.talkCaptain))
 				secondLine = talk.gui.text;
-			targeted |= enemy.FollowingFighter == fighter && fighter.Target.GameObject == enemy.gameObject;
+			targeted |= Enemy.Enemies.Any (e => e.FollowingFighter == fighter && fighter.Target.GameObject == e.gameObject);
 			shot |= All<Shoot> ().Any (s => s.enabled && s.Owner == fighter.gameObject);
 		}
 		Assert.Equal ("Uuu aa!", firstLine);

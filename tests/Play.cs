@@ -92,16 +92,20 @@ public abstract class Play : IDisposable
 	}
 
 	/// <summary>
-	/// Something of the given type touching the point for a moment, as a shot or a ship would.
+	/// Things of the given types touching the point together for a moment, as a shot or a ship
+	/// would.
 	/// </summary>
-	protected static void Hit (Vector3 at, EObjType type)
+	protected static void Hit (Vector3 at, params EObjType[] types)
 	{
-		var probe = new GameObject ("Probe" + type);
-		probe.transform.position = at;
-		probe.AddComponent<CircleCollider2D> ().radius = 0.2f;
-		probe.AddComponent<Base> ().BaseObjType = type;
+		var probes = types.Select (type => new GameObject ("Probe" + type)).ToArray ();
+		for (int i = 0; i < types.Length; i++) {
+			probes [i].transform.position = at;
+			probes [i].AddComponent<CircleCollider2D> ().radius = 0.2f;
+			probes [i].AddComponent<Base> ().BaseObjType = types [i];
+		}
 		Frames (2);
-		probe.SetActive (false);
+		foreach (var probe in probes)
+			probe.SetActive (false);
 	}
 
 	/// <summary>

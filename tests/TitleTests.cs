@@ -57,6 +57,12 @@ public class TitleTests : Play
 		Frames (60);
 		Assert.Equal (-50, Camera.main.transform.position.y);
 		Assert.True (Shown (Screen.BtnControlsBack));
+		// Controls clicked while the camera slides back up takes it down again, and no further.
+		Click (Screen.BtnControlsBack);
+		Frames (45);
+		Click (Screen.BtnControls);
+		Frames (60);
+		Assert.Equal (-50, Camera.main.transform.position.y);
 		Click (Screen.BtnControlsBack);
 		Frames (60);
 		Assert.Equal (0, Camera.main.transform.position.y);

@@ -22,8 +22,8 @@ public class VectorRulesTests
 		Near (4.35f, dir.Angle (), 0.05f);
 		var flee = GamePhysics.Flee (new Vector3 (0, 10, 0), Vector3.zero, new Vector3 (1, 0, 0), 2, 0.1f);
 		Near (2, flee.magnitude);
-		// Fleeing adds the opposite steer to the heading, about 3.78 degrees away from +y.
-		Near (360 - 3.78f, flee.Angle (), 0.05f);
+		// Fleeing steers toward the opposite of the target's direction, as far away from +y.
+		Near (360 - 4.35f, flee.Angle (), 0.05f);
 	}
 
 	[Fact]
