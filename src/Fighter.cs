@@ -119,6 +119,11 @@ public class Fighter : Base
     public static List<Fighter> FigthersInative = new List<Fighter>();
 
     /// <summary>
+    /// Every fighter of the game, in play or not, for fighters to avoid each other.
+    /// </summary>
+    public static List<Fighter> All = new List<Fighter>();
+
+    /// <summary>
     /// Fighter que esta entrando en la escena,
     /// para no haya solapamientos en las corutinas.
     /// </summary>
@@ -176,6 +181,7 @@ public class Fighter : Base
         // is reused.
         lifeBKP = life;
         FigthersInative.Add(this);
+        All.Add(this);
     }
 
     public void ResetAttributes()
@@ -395,17 +401,16 @@ public class Fighter : Base
         #region Comportamiento
 
         //Evita le bicho dorado
-        var fighters = FindObjectsOfType<Fighter>();
-        for (var fIndex = 0; fIndex < fighters.Length; fIndex++)
+        for (var fIndex = 0; fIndex < All.Count; fIndex++)
         {
             // Evasion uses the first neighbour found in range, then stops checking. Other fighters
             // in play are avoided within 2 units, and enemies within 3 units.
-            if (fighters[fIndex].BaseIsEnabled && fighters[fIndex].gameObject != gameObject)
+            if (All[fIndex].BaseIsEnabled && All[fIndex].gameObject != gameObject)
             {
-                if (Math.Abs((pos - fighters[fIndex].transform.position).magnitude) < 2.0f)
+                if (Math.Abs((pos - All[fIndex].transform.position).magnitude) < 2.0f)
                 {
-                    BaseDir = GamePhysics.Evader(fighters[fIndex].transform.position,
-                        fighters[fIndex].BaseDir, pos, BaseDir, constVelocity, 0.3f);
+                    BaseDir = GamePhysics.Evader(All[fIndex].transform.position,
+                        All[fIndex].BaseDir, pos, BaseDir, constVelocity, 0.3f);
                     break;
                 }
             }

@@ -102,6 +102,7 @@ public class Game : MonoBehaviour
 		Star.starInactive = new List <Star> ();
 		Text.TextsInative = new List <Text> ();
 		Fighter.FigthersInative = new List <Fighter> ();
+		Fighter.All = new List <Fighter> ();
 		Fighter.Current = null;
 
 		FindObjectsOfType <OutScreenPointer> ().ToList ().ForEach (n => n.SetCreateAttributes ());

@@ -97,11 +97,13 @@ public abstract class Play : IDisposable
 	/// </summary>
 	protected static void Hit (Vector3 at, params EObjType[] types)
 	{
-		var probes = types.Select (type => new GameObject ("Probe" + type)).ToArray ();
-		for (int i = 0; i < types.Length; i++) {
-			probes [i].transform.position = at;
-			probes [i].AddComponent<CircleCollider2D> ().radius = 0.2f;
-			probes [i].AddComponent<Base> ().BaseObjType = types [i];
+		var probes = new System.Collections.Generic.List<GameObject> ();
+		foreach (var type in types) {
+			var probe = new GameObject ("Probe" + type);
+			probe.transform.position = at;
+			probe.AddComponent<CircleCollider2D> ().radius = 0.2f;
+			probe.AddComponent<Base> ().BaseObjType = type;
+			probes.Add (probe);
 		}
 		Frames (2);
 		foreach (var probe in probes)
